@@ -11,10 +11,10 @@ using UnityEngine;
 
 public static class Game
 {
-    public static readonly Vector3 StartSpot = new Vector3(15.64f, 10.94f, 10.91f);
-    public static readonly Vector3 JumpscareSpot = new Vector3(-28.27f, 18.73f, 1.19f);
-    public static readonly Vector3 DungeonSpot = new Vector3(-35.71152f, 16.62f, -12.28955f);
-    public const int GroundLayer = 8;
+    static readonly Vector3 StartSpot = new Vector3(15.64f, 10.94f, 10.91f);
+    static readonly Vector3 JumpscareSpot = new Vector3(-28.27f, 18.73f, 1.19f);
+    static readonly Vector3 DungeonSpot = new Vector3(-35.71152f, 16.62f, -12.28955f);
+    const int GroundLayer = 8;
 
     public static GameObject Player;
     public static GameObject PlayerCamera;
