@@ -13,11 +13,7 @@ namespace UnityEngine
         internal float[] Min => Corner(-0.5f);
         internal float[] Max => Corner(0.5f);
 
-        float[] Corner(float side)
-        {
-            Vector3 corner = transform.position + size * side;
-            return new[] { corner.x, corner.y, corner.z };
-        }
+        float[] Corner(float side) => Physics.Axes(transform.position + size * side);
     }
 
     public struct RaycastHit
@@ -36,6 +32,8 @@ namespace UnityEngine
 
     public static class Physics
     {
+        internal static float[] Axes(Vector3 v) => new[] { v.x, v.y, v.z };
+
         internal static IEnumerable<BoxCollider> Boxes() =>
             Engine.objects.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<BoxCollider>());
 
@@ -43,7 +41,7 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
-            float[] from = { origin.x, origin.y, origin.z }, along = { direction.x, direction.y, direction.z };
+            float[] from = Axes(origin), along = Axes(direction);
             float nearest = maxDistance;
             foreach (BoxCollider box in Boxes())
             {
@@ -72,7 +70,7 @@ namespace UnityEngine
         /// <summary>Whether a sphere touches a box on one of the mask's layers.</summary>
         public static bool CheckSphere(Vector3 position, float radius, int layerMask)
         {
-            float[] centre = { position.x, position.y, position.z };
+            float[] centre = Axes(position);
             return Boxes().Any(box =>
             {
                 if ((layerMask & (1 << box.gameObject.layer)) == 0) return false;
