@@ -243,7 +243,7 @@ public class MatchStrike : MonoBehaviour
         if (Input.GetKeyDown("e") && playerCanGrabLantern == true && matchIsLit == true)
         {
             playerHasLantern = true;
-            // Stopping the burn timer leaves the match lit with no time limit. From here on,
+            // Stopping the burn timer leaves the match lit with no time limit. Until the dungeon,
             // playerHasLantern blocks further strikes.
             StopCoroutine("MatchIsOnFire");
             playerAudio.PlayOneShot(lanternPickUp);
@@ -315,7 +315,7 @@ public class MatchStrike : MonoBehaviour
 
         if (Input.GetButtonDown("Fire1")) //if player presses left click. replace Fire1 with your desired input
         {
-            if (playerCanStrikeMatch == true && playerHasLantern == false)
+            if (playerCanStrikeMatch == true && (playerHasLantern == false || playerIsNowInDungeon == true))
             {
                 // Every accepted click starts the 0.8 s cooldown, whether or not the strike
                 // succeeds.

@@ -294,13 +294,14 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void WithTheLanternClicksStrikeNothingInTheDungeon()
+    public void WithTheLanternTheFirstDungeonMatchStillEndsTheGame()
     {
         PastJumpscare();
         LightMatch();
         Do("mouse -90 0", "e", "mouse 180 0", "e", "mouse -135 0", "e", "wait 4.1");
-        Assert.Contains("position=(-35.71, 16.62, -12.29)", Do("click", "wait 1"));
         Assert.Equal(0, match.matchLight.range);
+        Assert.Contains("playerAudioNoReverb: PlayOneShot lightSuccessful", Do("click"));
+        Assert.Contains("musicPlayer: PlayOneShot Gunshot x10", Do("wait 2"));
     }
 
     [Fact]
