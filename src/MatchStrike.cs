@@ -391,7 +391,7 @@ public class MatchStrike : MonoBehaviour
                         playerAudio2.PlayOneShot(jumpscare);
                         // Freezes or slows the player to speedStuck for the length of the
                         // jumpscare.
-                        playerMovementScript.speed = playerMovementScript.speed = playerMovementScript.speedStuck;
+                        playerMovementScript.speed = playerMovementScript.speedStuck;
                     }
                     if (chanceToLight < matchStrikeChance) //if it doesnt light.
                     {
@@ -523,7 +523,7 @@ public class MatchStrike : MonoBehaviour
         yield return new WaitForSeconds(1f);
         subtitle.text = "I don't have a key.";
         yield return new WaitForSeconds(2.5f);
-        subtitle.text = ("");
+        subtitle.text = "";
         playerIsAllowedToInteractWithBarDoor = true;
         barDoorRayTracingLocked = false;
     }
