@@ -55,7 +55,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job01_StartShowsTheTutorialAndHidesTheRest()
+    public void StartShowsTheTutorialAndHidesTheRest()
     {
         Do("wait 0.02");
         Assert.True(match.tutorial.activeSelf);
@@ -68,7 +68,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job02_ViewIsHeldUntilTheFirstMatchLights()
+    public void ViewIsHeldUntilTheFirstMatchLights()
     {
         Assert.Contains("yaw=90.0 pitch=0.0", Do("mouse 30 10"));
         LightMatch();
@@ -77,7 +77,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job03_AHighRollLightsTheMatchAndALitMatchIgnoresClicks()
+    public void AHighRollLightsTheMatchAndALitMatchIgnoresClicks()
     {
         string lit = LightMatch();
         Assert.Contains("playerAudio: PlayOneShot lightSuccessful", lit);
@@ -88,7 +88,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job04_TheMatchBurnsOutAfterEightSeconds()
+    public void TheMatchBurnsOutAfterEightSeconds()
     {
         LightMatch();
         Assert.Equal(8.29f, match.matchLight.range);
@@ -101,7 +101,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job05_TheRadioGoesOffAndThePlayerIsMoved()
+    public void TheRadioGoesOffAndThePlayerIsMoved()
     {
         LightMatch();
         Assert.True(match.interactHint.activeSelf);
@@ -115,7 +115,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job06_TheJumpscareBurnsFourSecondsThenRevealsLanternAndKey()
+    public void TheJumpscareBurnsFourSecondsThenRevealsLanternAndKey()
     {
         LightMatch();
         Do("e", "wait 1");
@@ -140,7 +140,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job07_TheExitDoorWithoutTheKeySaysSoForTwoAndAHalfSeconds()
+    public void TheExitDoorWithoutTheKeySaysSoForTwoAndAHalfSeconds()
     {
         PastJumpscare();
         LightMatch();
@@ -155,7 +155,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job08_TheLanternKeepsTheMatchLit()
+    public void TheLanternKeepsTheMatchLit()
     {
         PastJumpscare();
         LightMatch();
@@ -169,7 +169,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job09_TheKeyIsTakenAndTheExitDoorSaysMore()
+    public void TheKeyIsTakenAndTheExitDoorSaysMore()
     {
         PastJumpscare();
         LightMatch();
@@ -185,7 +185,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job10_TheBarDoorWithoutTheKeyIsStuck()
+    public void TheBarDoorWithoutTheKeyIsStuck()
     {
         PastJumpscare();
         LightMatch();
@@ -201,7 +201,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job11_TheKeyOpensTheBarDoorIntoTheDungeon()
+    public void TheKeyOpensTheBarDoorIntoTheDungeon()
     {
         Assert.Contains("playerAudio: PlayOneShot barDoorOpen", OpenBarDoor());
         Assert.Equal(0, match.playerMovementScript.speed);
@@ -217,7 +217,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job12_TheFirstMatchInTheDungeonEndsTheGame()
+    public void TheFirstMatchInTheDungeonEndsTheGame()
     {
         OpenBarDoor();
         Do("wait 4.1");
@@ -233,7 +233,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job13_TheMouseTurnsTheBodyAndPitchesTheCamera()
+    public void TheMouseTurnsTheBodyAndPitchesTheCamera()
     {
         LightMatch();
         Assert.Contains("yaw=135.0 pitch=0.0", Do("mouse 45 0"));
@@ -241,7 +241,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job14_ThePlayerWalksAlongItsFacingAndFallsOntoTheFloor()
+    public void ThePlayerWalksAlongItsFacingAndFallsOntoTheFloor()
     {
         Assert.Contains("position=(21.64, 10.94, 10.91)", Do("wait 0.1", "walk 0 1 0.5"));
         Game.Player.transform.position = new Vector3(21.64f, 13, 10.91f);
@@ -249,7 +249,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job15_ButtonPressTracksAButtonInReach()
+    public void ButtonPressTracksAButtonInReach()
     {
         ButtonPress button = Game.PlayerCamera.GetComponent<ButtonPress>();
         FieldInfo canPress = typeof(ButtonPress).GetField("CanPressButton", BindingFlags.Instance | BindingFlags.NonPublic);
